@@ -10,10 +10,35 @@ using System.Security.Permissions;
 using System.Threading;
 using System.Globalization;
 
-namespace iSCTControl
+namespace iSCTWizard
 {
-    public class App : Application
+    public partial class App : Application
     {
+        /// <summary>
+        /// Starts true, so closing asks for confirmation; only Finish clears it.
+        /// </summary>
+        public static bool cancelling = true;
+        /// <summary>
+        /// Started with one argument, the wizard runs for a host: the argument is passed on to the
+        /// control application and is the host's URI, started again when the wizard closes.
+        /// </summary>
+        public static bool IsDZMode = false;
+        public static String DZCommandParam;
+        public static String DZReturnURI;
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            // Before the window is made, so that its constructor reads the spoofed cultures.
+            SpoofLocale();
+            if (1 == e.Args.Length)
+            {
+                IsDZMode = true;
+                DZCommandParam = e.Args[0];
+                DZReturnURI = e.Args[0];
+            }
+            base.OnStartup(e);
+        }
+
         /// <summary>
         /// The user or previous configuration can specify a locale for Wizard Page
         /// </summary>
