@@ -312,24 +312,34 @@ namespace iSCTWizard
 
                 }
                 
-                // 0 and MaxValue take the defaults: dawn index 7, dusk 19, slider 15. Otherwise
-                // minutes divide down to the hour, e.g. 450 gives index 7.
+                // 0 and MaxValue take the defaults: dawn index 7, dusk 19, slider 15, and the
+                // fields take them too, so Finish writes what is shown. Otherwise minutes divide
+                // down to the hour, e.g. 450 gives index 7.
                 if ((nDawn > 0) && (nDawn < UInt32.MaxValue))
                     comboBox2.SelectedIndex = (int)(nDawn / 60);
                 else
+                {
                     comboBox2.SelectedIndex = 7;
+                    nDawn = 7 * 60;
+                }
 
                 if ((nDusk > 0) && (nDusk < UInt32.MaxValue))
                     comboBox1.SelectedIndex = (int)(nDusk / 60);
                 else
+                {
                     comboBox1.SelectedIndex = 19;
+                    nDusk = 19 * 60;
+                }
 
                 // E.g. 1800 gives 30. The slider keeps values within 15 to 60 and snaps to steps
                 // of 15.
                 if ((nSleepDuration > 0) && (nSleepDuration < UInt32.MaxValue))
                     slider1.Value = (int)(nSleepDuration / 60);
                 else
+                {
                     slider1.Value = 15;
+                    nSleepDuration = 15 * 60;
+                }
 
                 label1.Text = slider1.Value.ToString(CultureInfo.CurrentCulture) + localeSpace + this.FindResource("WillUpdateMessagePart2").ToString();
 

@@ -23,7 +23,7 @@ namespace iSCTWizard
             set
             {
                 this.m_OptionSelected = value;
-                this.OnPropertyChanged("OptionChanged");
+                this.OnPropertyChanged("OptionSelected");
             }
         }
 
