@@ -292,8 +292,8 @@ namespace iSCTWizard
                     RWEnDisableMessage.Text = this.FindResource("RWEnableMessage") as string;
                 
                 // Create 24 time values
-                comboBox1.Items.Clear();
-                comboBox2.Items.Clear();
+                DuskComboBox.Items.Clear();
+                DawnComboBox.Items.Clear();
                 ComboBoxItem newItem;
                 DateTime time;
                 // 24 entries, one per hour, so index times 60 gives minutes past midnight. The
@@ -304,11 +304,11 @@ namespace iSCTWizard
                     newItem = new ComboBoxItem();
                     time = new DateTime(2008, 3, 9, i, 0, 0, 0);
                     newItem.Content = String.Format(CultureInfo.CurrentCulture, "{0:t}", time);
-                    comboBox1.Items.Add(newItem);
+                    DuskComboBox.Items.Add(newItem);
 
                     newItem = new ComboBoxItem();
                     newItem.Content = String.Format(CultureInfo.CurrentCulture, "{0:t}", time);
-                    comboBox2.Items.Add(newItem);
+                    DawnComboBox.Items.Add(newItem);
 
                 }
                 
@@ -316,32 +316,32 @@ namespace iSCTWizard
                 // fields take them too, so Finish writes what is shown. Otherwise minutes divide
                 // down to the hour, e.g. 450 gives index 7.
                 if ((nDawn > 0) && (nDawn < UInt32.MaxValue))
-                    comboBox2.SelectedIndex = (int)(nDawn / 60);
+                    DawnComboBox.SelectedIndex = (int)(nDawn / 60);
                 else
                 {
-                    comboBox2.SelectedIndex = 7;
+                    DawnComboBox.SelectedIndex = 7;
                     nDawn = 7 * 60;
                 }
 
                 if ((nDusk > 0) && (nDusk < UInt32.MaxValue))
-                    comboBox1.SelectedIndex = (int)(nDusk / 60);
+                    DuskComboBox.SelectedIndex = (int)(nDusk / 60);
                 else
                 {
-                    comboBox1.SelectedIndex = 19;
+                    DuskComboBox.SelectedIndex = 19;
                     nDusk = 19 * 60;
                 }
 
                 // E.g. 1800 gives 30. The slider keeps values within 15 to 60 and snaps to steps
                 // of 15.
                 if ((nSleepDuration > 0) && (nSleepDuration < UInt32.MaxValue))
-                    slider1.Value = (int)(nSleepDuration / 60);
+                    SleepDurationSlider.Value = (int)(nSleepDuration / 60);
                 else
                 {
-                    slider1.Value = 15;
+                    SleepDurationSlider.Value = 15;
                     nSleepDuration = 15 * 60;
                 }
 
-                label1.Text = slider1.Value.ToString(CultureInfo.CurrentCulture) + localeSpace + this.FindResource("WillUpdateMessagePart2").ToString();
+                SleepDurationMessage.Text = SleepDurationSlider.Value.ToString(CultureInfo.CurrentCulture) + localeSpace + this.FindResource("WillUpdateMessagePart2").ToString();
 
                 // Disable features not available
                 if (0 == availablePW)
@@ -406,7 +406,7 @@ namespace iSCTWizard
             IStackWalk sw = new SecurityPermission(SecurityPermissionFlag.Execution);
             // The control app is launched only when the box is ticked. Demand throws a
             // SecurityException before the launch if execution permission is not granted.
-            if (true == checkBox1.IsChecked)
+            if (true == OpenControlCheckBox.IsChecked)
             {
                 sw.Demand();
                 // In DZ mode the command parameter is passed on, and IsDZMode is cleared so the
@@ -493,13 +493,13 @@ namespace iSCTWizard
             }
         }
 
-        private void slider1_DragCompleted(object sender, DragCompletedEventArgs e)
+        private void SleepDurationSlider_DragCompleted(object sender, DragCompletedEventArgs e)
         {
-            slider1_worker(((Slider)sender).Value);
+            ApplySleepDuration(((Slider)sender).Value);
             dragStarted = false;
         }
 
-        private void slider1_DragStarted(object sender, DragStartedEventArgs e)
+        private void SleepDurationSlider_DragStarted(object sender, DragStartedEventArgs e)
         {
             dragStarted = true;
         }
@@ -507,13 +507,13 @@ namespace iSCTWizard
         /// <summary>
         /// Clicks and keys apply right away; drags apply on DragCompleted.
         /// </summary>
-        private void slider1_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        private void SleepDurationSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (false == dragStarted)
-                slider1_worker(e.NewValue);
+                ApplySleepDuration(e.NewValue);
         }
 
-        private void slider1_worker(double thumbValue)
+        private void ApplySleepDuration(double thumbValue)
         {
             if (pastInitialization)
             {
@@ -521,8 +521,8 @@ namespace iSCTWizard
                 {
                     // E.g. a thumb value of 30 stores 1800.
                     nSleepDuration = (uint)(60 * thumbValue);
-                    if (label1 != null)
-                        label1.Text = slider1.Value.ToString(CultureInfo.CurrentCulture) + localeSpace + this.FindResource("WillUpdateMessagePart2").ToString();
+                    if (SleepDurationMessage != null)
+                        SleepDurationMessage.Text = SleepDurationSlider.Value.ToString(CultureInfo.CurrentCulture) + localeSpace + this.FindResource("WillUpdateMessagePart2").ToString();
                 }
                 catch (Exception e)
                 {
@@ -531,20 +531,20 @@ namespace iSCTWizard
             }
         }
 
-        private void comboBox1_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void DuskComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (pastInitialization)
             {
                 // Index is the hour, e.g. 19 stores 1140.
-                nDusk = (uint)(60 * comboBox1.SelectedIndex);
+                nDusk = (uint)(60 * DuskComboBox.SelectedIndex);
             }
         }
 
-        private void comboBox2_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void DawnComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (pastInitialization)
             {
-                nDawn = (uint)(60 * comboBox2.SelectedIndex);
+                nDawn = (uint)(60 * DawnComboBox.SelectedIndex);
             }
         }
 
