@@ -153,7 +153,8 @@ namespace iSCTWizard
                         e.Cancel = true;
                         return;
                     }
-                }   base.OnClosing(e);
+                }
+                base.OnClosing(e);
                 CloseThroughDZ();
             }
             else
@@ -334,7 +335,7 @@ namespace iSCTWizard
                 // E.g. 1800 gives 30. The slider keeps values within 15 to 60 and snaps to steps
                 // of 15.
                 if ((nSleepDuration > 0) && (nSleepDuration < UInt32.MaxValue))
-                    SleepDurationSlider.Value = (int)(nSleepDuration / 60);
+                    SleepDurationSlider.Value = nSleepDuration / 60;
                 else
                 {
                     SleepDurationSlider.Value = 15;
@@ -462,7 +463,7 @@ namespace iSCTWizard
                 {
                     Process.Start(command);
                 }
-                catch {};
+                catch { }
             }
         }        
 
